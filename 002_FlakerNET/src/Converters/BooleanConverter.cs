@@ -7,14 +7,14 @@ namespace FlakerNET.Converters
     internal class BooleanConverter : JsonConverter
     {
         /// <summary>Сериализует значение.</summary>
-        public override void WriteJson(JsonWriter writer, object value)
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             // Written as the strings "1" and "0", matching how the service sends flags such as
             // site_deleted.
             writer.WriteValue((bool)value ? "1" : "0");
         }
 
-        public override object ReadJson(JsonReader reader, Type objectType)
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             // Only "1" (number or string) reads as true; "0", "true", any other value is false,
             // and a null token throws.

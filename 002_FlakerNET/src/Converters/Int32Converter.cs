@@ -8,14 +8,14 @@ namespace FlakerNET.Converters
     internal class Int32Converter : JsonConverter
     {
         /// <summary>Сериализует целочисленное 32-битное значение.</summary>
-        public override void WriteJson(JsonWriter writer, object value)
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             // The number is written as a JSON string, not a number, so output round-trips through
             // ReadJson.
             writer.WriteValue(value.ToString());
         }
 
-        public override object ReadJson(JsonReader reader, Type objectType)
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             // Accepts both numeric tokens and digit strings; a null token yields 0, and
             // non-numeric or out-of-range text throws.

@@ -7,7 +7,7 @@ namespace FlakerNET.Converters
     internal class SexConverter : JsonConverter
     {
         /// <summary>Сериализует значение.</summary>
-        public override void WriteJson(JsonWriter writer, object value)
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             // Values outside the three members write nothing, leaving the writer with a property
             // but no value.
@@ -26,7 +26,7 @@ namespace FlakerNET.Converters
         /// Reads the one-letter code back; the cast throws if the token is not a string, such as a
         /// number.
         /// </summary>
-        public override object ReadJson(JsonReader reader, Type objectType)
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             string value = (string)reader.Value;
 

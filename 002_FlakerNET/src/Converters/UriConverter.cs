@@ -9,12 +9,12 @@ namespace FlakerNET.Converters
     /// </summary>
     internal class UriConverter : JsonConverter
     {
-        public override void WriteJson(JsonWriter writer, object value)
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             writer.WriteValue(((Uri)value).AbsoluteUri);
         }
 
-        public override object ReadJson(JsonReader reader, Type objectType)
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             // A null or relative string throws here.
             return new Uri((string)reader.Value);
