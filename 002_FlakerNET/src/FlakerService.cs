@@ -12,7 +12,7 @@ namespace FlakerNET
 {
     public class FlakerService
     {
-        private const string ApiUri = "http://api.flaker.pl/api";
+        private const string ApiUri = "https://api.flaker.pl/api";
         private const string DefaultApplicationName = "FlakerNETCF";
 
         public const string SourceFavorites = "favorites";
@@ -142,7 +142,7 @@ namespace FlakerNET
 
             if (data != null) {
                 for (int i = 0; i < data.Length; i += 2) {
-                    byte[] itemBytes = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + data[i] + "\"\r\n\r\n" + data[i + 1].ToString(CultureInfo.InvariantCulture) + "\r\n");
+                    byte[] itemBytes = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + data[i] + "\"\r\n\r\n" + (data[i + 1] ?? string.Empty).ToString(CultureInfo.InvariantCulture) + "\r\n");
                     memoryStream.Write(itemBytes, 0, itemBytes.Length);
                     size += itemBytes.Length;
                 }
@@ -172,20 +172,25 @@ namespace FlakerNET
             request.KeepAlive = true;
             request.ContentLength = size;
 
-            Stream requestStream = request.GetRequestStream();
-            int sizeProgress = 0;
-            memoryStream.Seek(0, SeekOrigin.Begin);
-            while ((length = memoryStream.Read(buffer, 0, buffer.Length)) > 0) {
-                requestStream.Write(buffer, 0, length);
-                if (progress != null) {
-                    sizeProgress += length;
-                    progress((int)size, sizeProgress);
+            Stream requestStream = null;
+            try {
+                requestStream = request.GetRequestStream();
+                int sizeProgress = 0;
+                memoryStream.Seek(0, SeekOrigin.Begin);
+                while ((length = memoryStream.Read(buffer, 0, buffer.Length)) > 0) {
+                    requestStream.Write(buffer, 0, length);
+                    if (progress != null) {
+                        sizeProgress += length;
+                        progress((int)size, sizeProgress);
+                    }
+                }
+            } finally {
+                stream.Close();
+                memoryStream.Close();
+                if (requestStream != null) {
+                    requestStream.Close();
                 }
             }
-
-            stream.Close();
-            requestStream.Close();
-            memoryStream.Close();
 
             request.GetResponse().Close();
         }

@@ -1,3 +1,4 @@
+using FlakerNET.Converters;
 using Newtonsoft.Json;
 
 namespace FlakerNET
@@ -8,16 +9,13 @@ namespace FlakerNET
     public class Tracker
     {
         private Site _site;
-        /// <summary>
-        /// The sample response keys users by login in an object; a JSON array is needed to fill
-        /// this User[] directly.
-        /// </summary>
         private User[] _users;
 
         [JsonProperty("site")]
         public Site Site { get => _site; set => _site = value; }
 
         [JsonProperty("users")]
+        [JsonConverter(typeof(UsersConverter))]
         public User[] Users { get => _users; set => _users = value; }
     }
 }

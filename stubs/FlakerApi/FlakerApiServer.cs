@@ -1,12 +1,18 @@
 // Stand-in for the unreachable microblogging service: answers the API routes that FlakerService
 // calls, from an in-memory state seeded from data.json and changed by the calls. Requests reach it
-// through the HTTP proxy setting, in absolute form (GET http://api.flaker.pl/api/type:auth).
+// through the proxy setting: it answers the proxy's CONNECT to the API host, takes the TLS session
+// with a self-signed certificate made for that host at start, and hands the requests inside on to
+// its HttpListener.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -22,21 +28,92 @@ namespace FlakerApi
         private static readonly Regex Tag = new Regex(@"#(\w+)");
         private const string DateFormat = "yyyy-MM-dd HH:mm:ss";
 
+        private const string ApiHost = "api.flaker.pl";
+
         private readonly JObject state;
         private readonly HttpListener listener = new HttpListener();
+        private readonly TcpListener proxy;
+        private readonly int listenerPort;
 
         public FlakerApiServer(string dataPath, int port)
         {
             state = JsonConvert.DeserializeObject<JObject>(File.ReadAllText(dataPath),
                 new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
-            listener.Prefixes.Add(string.Format(CultureInfo.InvariantCulture, "http://*:{0}/", port));
+            Certificate = CreateCertificate();
+            proxy = new TcpListener(IPAddress.Loopback, port);
+            proxy.Start();
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            listenerPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            listener.Prefixes.Add(string.Format(CultureInfo.InvariantCulture, "http://*:{0}/", listenerPort));
             listener.Start();
             Task.Run(Serve);
+            Task.Run(Accept);
         }
+
+        /// <summary>The certificate it shows for the API host; a client must trust it.</summary>
+        public X509Certificate2 Certificate { get; }
 
         public void Dispose()
         {
+            proxy.Stop();
             listener.Close();
+        }
+
+        private static X509Certificate2 CreateCertificate()
+        {
+            CertificateRequest request = new CertificateRequest("CN=" + ApiHost, RSA.Create(2048), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+            names.AddDnsName(ApiHost);
+            request.CertificateExtensions.Add(names.Build());
+            return request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
+        }
+
+        private void Accept()
+        {
+            while (true) {
+                TcpClient client;
+                try {
+                    client = proxy.AcceptTcpClient();
+                } catch (Exception) {
+                    return; // the proxy port was closed
+                }
+                Task.Run(() => Tunnel(client));
+            }
+        }
+
+        /// <summary>Answers a CONNECT to the API host (any other request with 502), then pipes the TLS session's plain text to and from the HttpListener.</summary>
+        private async Task Tunnel(TcpClient client)
+        {
+            try {
+                using (client)
+                using (TcpClient inner = new TcpClient()) {
+                    NetworkStream stream = client.GetStream();
+                    string head = string.Empty;
+                    while (!head.EndsWith("\r\n\r\n", StringComparison.Ordinal)) {
+                        int b = stream.ReadByte();
+                        if (b < 0) {
+                            return;
+                        }
+                        head += (char)b;
+                    }
+                    if (!head.StartsWith("CONNECT " + ApiHost + ":443 ", StringComparison.Ordinal)) {
+                        stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 502 Bad Gateway\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
+                        return;
+                    }
+                    stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
+                    using (SslStream tls = new SslStream(stream)) {
+                        await tls.AuthenticateAsServerAsync(Certificate);
+                        await inner.ConnectAsync(IPAddress.Loopback, listenerPort);
+                        NetworkStream plain = inner.GetStream();
+                        _ = tls.CopyToAsync(plain);
+                        await plain.CopyToAsync(tls);
+                    }
+                }
+            } catch (Exception) {
+                // the client or the listener dropped the connection
+            }
         }
 
         private void Serve()
@@ -185,11 +262,11 @@ namespace FlakerApi
                 users = users.Take(int.Parse(p["limit"], CultureInfo.InvariantCulture));
             }
 
-            JArray usersJson = new JArray();
+            JObject usersJson = new JObject();
             foreach (JProperty user in users) {
                 JObject userJson = UserJson(user.Name, p);
                 userJson["action"] = user.Value;
-                usersJson.Add(userJson);
+                usersJson[user.Name] = userJson;
             }
             return new JObject { ["site"] = siteJson, ["users"] = usersJson };
         }

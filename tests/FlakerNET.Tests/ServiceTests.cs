@@ -9,7 +9,7 @@ using Xunit;
 
 namespace FlakerNET.Tests
 {
-    /// <summary>Starts the stand-in service on a free loopback port and routes the library's requests to it.</summary>
+    /// <summary>Starts the stand-in service on a free loopback port, routes the library's requests to it and trusts its certificate.</summary>
     public sealed class StandInFixture : IDisposable
     {
         private readonly FlakerApiServer server;
@@ -22,6 +22,9 @@ namespace FlakerNET.Tests
             probe.Stop();
             server = new FlakerApiServer(Path.Combine(AppContext.BaseDirectory, "data.json"), port);
             WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
+#pragma warning disable SYSLIB0014 // HttpWebRequest, which the library uses, still reads this setting.
+            ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => server.Certificate.Equals(certificate);
+#pragma warning restore SYSLIB0014
         }
 
         public void Dispose()
@@ -56,16 +59,19 @@ namespace FlakerNET.Tests
             alice.AddEntry("Plain text");
             alice.AddEntry("With a link", "http://example.org/a");
             alice.AddEntry("With a photo", "http://example.org/b", new MemoryStream(new byte[10000]), (l, p) => { length = l; position = p; });
+            alice.AddEntry("Photo only", null, new MemoryStream(new byte[10]), null);
             new FlakerService("alice", "wrong").AddEntry("Not stored");
 
             Entry[] entries = anonymous.GetUserEntries("alice");
             Entry plain = entries.Single(e => e.Text == "Plain text");
             Entry link = entries.Single(e => e.Text == "With a link");
             Entry photo = entries.Single(e => e.Text == "With a photo");
+            Entry photoOnly = entries.Single(e => e.Text == "Photo only");
             Assert.DoesNotContain(entries, e => e.Text == "Not stored");
             Assert.Equal((null, false, false, null), (plain.Link, plain.HasLink, plain.HasPhoto, plain.Source));
             Assert.Equal(("http://example.org/a", true, false), (link.Link, link.HasLink, link.HasPhoto));
             Assert.Equal(("http://example.org/b", true, true), (photo.Link, photo.HasLink, photo.HasPhoto));
+            Assert.Equal((null, false, true), (photoOnly.Link, photoOnly.HasLink, photoOnly.HasPhoto));
             Assert.True(length > 10000);
             Assert.Equal(length, position);
         }
