@@ -52,6 +52,9 @@ namespace FlakerApi
             Task.Run(Accept);
         }
 
+        /// <summary>The proxy port, also when it was started on port 0.</summary>
+        public int Port => ((IPEndPoint)proxy.LocalEndpoint).Port;
+
         /// <summary>The certificate it shows for the API host; a client must trust it.</summary>
         public X509Certificate2 Certificate { get; }
 

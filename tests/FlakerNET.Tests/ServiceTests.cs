@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using FlakerApi;
 using FlakerNET;
 using Xunit;
@@ -16,12 +15,8 @@ namespace FlakerNET.Tests
 
         public StandInFixture()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            server = new FlakerApiServer(Path.Combine(AppContext.BaseDirectory, "data.json"), port);
-            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
+            server = new FlakerApiServer(Path.Combine(AppContext.BaseDirectory, "data.json"), 0);
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", server.Port);
 #pragma warning disable SYSLIB0014 // HttpWebRequest, which the library uses, still reads this setting.
             ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => server.Certificate.Equals(certificate);
 #pragma warning restore SYSLIB0014
