@@ -46,15 +46,11 @@ namespace FlakerNET
         #region Util functions
 
         private static T Deserialize<T> (string s) where T : class {
-            T result = null;
-
             using (StringReader stringReader = new StringReader(s)) {
                 JsonSerializer jsonSerializer = new JsonSerializer();
                 jsonSerializer.MissingMemberHandling = MissingMemberHandling.Ignore;
-                result = (T)jsonSerializer.Deserialize(stringReader, typeof(T));
+                return (T)jsonSerializer.Deserialize(stringReader, typeof(T));
             }
-
-            return result;
         }
 
         private static string ReadResponse (HttpWebResponse response)
@@ -77,8 +73,7 @@ namespace FlakerNET
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             string jsonString = ReadResponse(response);
 
-            T result = Deserialize<T>(jsonString);
-            return result;
+            return Deserialize<T>(jsonString);
         }
 
         private void RequestPost (string query, params string[] data) {
@@ -129,8 +124,7 @@ namespace FlakerNET
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             string jsonString = ReadResponse(response);
 
-            T result = Deserialize<T>(jsonString);
-            return result;
+            return Deserialize<T>(jsonString);
         }
 
         private void RequestUpload (string query, string name, string fileName, Stream stream, UploadProgress progress, params string[] data) {
@@ -142,7 +136,7 @@ namespace FlakerNET
 
             if (data != null) {
                 for (int i = 0; i < data.Length; i += 2) {
-                    byte[] itemBytes = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + data[i] + "\"\r\n\r\n" + (data[i + 1] ?? string.Empty).ToString(CultureInfo.InvariantCulture) + "\r\n");
+                    byte[] itemBytes = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + data[i] + "\"\r\n\r\n" + (data[i + 1] ?? string.Empty) + "\r\n");
                     memoryStream.Write(itemBytes, 0, itemBytes.Length);
                     size += itemBytes.Length;
                 }

@@ -18,7 +18,7 @@ namespace FlakerNET.Converters
         {
             // Only "1" (number or string) reads as true; "0", "true", any other value is false,
             // and a null token throws.
-            return reader.Value.ToString() == "1" ? true : false;
+            return reader.Value.ToString() == "1";
         }
 
         /// <summary>Определяет, выполняет ли данный конвертер преобразования для переданного типа.</summary>
